@@ -32,6 +32,7 @@ public class PluginVoiceOrderStatusTests : IDisposable
     {
         plugin.Dispose();
         Settings.Default.Reload();
+        Directory.Delete(PluginContext.Integration.DataStorageDirectoryPath, true);
     }
 
     private static KitchenOrderItem Item(KitchenOrderItemProcessingStatus status, bool deleted = false) =>
