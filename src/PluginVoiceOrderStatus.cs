@@ -37,7 +37,7 @@ namespace LormeDor.Front.Plugin.VoiceOrderStatus
         public PluginVoiceOrderStatus()
         {
             PluginContext.Operations.AddNotificationMessage("LormeDor.Front.Plugin.VoiceOrderStatus has been started!",
-                $"LormeDor.Front.Plugin.VoiceOrderStatus");
+                "LormeDor.Front.Plugin.VoiceOrderStatus");
 
             #region Subscriptions
 
