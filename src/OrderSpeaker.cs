@@ -17,10 +17,9 @@ namespace LormeDor.Front.Plugin.VoiceOrderStatus
                 {
                     synthesizer.SetOutputToDefaultAudioDevice();
                     
-                    var name = "Microsoft Zira Desktop";
                     // Throws if this voice is not installed; the catch below then logs it and
                     // nothing is spoken.
-                    synthesizer.SelectVoice(name);
+                    synthesizer.SelectVoice("Microsoft Zira Desktop");
 
                     synthesizer.Volume = 100;
                     synthesizer.Rate = Properties.Settings.Default.SpeechRate;
