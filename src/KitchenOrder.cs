@@ -1,7 +1,7 @@
 namespace LormeDor.Front.Plugin.VoiceOrderStatus
 {
     /// <summary>
-    /// Holds no members and is not referenced by the plugin logic shown.
+    /// Holds no members; nothing references it.
     /// </summary>
     internal class KitchenOrder
     {
